@@ -127,6 +127,18 @@ public class MainWindow : Window, IComponentConnector
 		UpdateStatus("Steg 4", true);
 		try
 		{
+			Process process = new Process
+			{
+				StartInfo = new ProcessStartInfo
+				{
+					FileName = "rundll32.exe",
+					Arguments = "dfshim.dll,CleanOnlineAppCache",
+					UseShellExecute = false,
+					CreateNoWindow = true
+				}
+			};
+			process.Start();
+			process.WaitForExit();
 			UpdateStatus("ClickOnce-cachen har rensats framgångsrikt.");
 			ClearCacheButton.IsEnabled = false;
 		}
