@@ -110,7 +110,7 @@ public class MainWindow : Window, IComponentConnector
 		}
 		else
 		{
-			if (ClearClickOnceCache())
+			if (DeleteDataFolder())
 			{
 				UpdateStatus("Steg 3: DATA-katalogen har raderats framgångsrikt. Du kan nu gå vidare till steg 4.");
 			}
@@ -231,14 +231,14 @@ public class MainWindow : Window, IComponentConnector
 		return false;
 	}
 
-	private bool ClearClickOnceCache()
+	private bool DeleteDataFolder()
 	{
 		try
 		{
-			string cachePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Apps\\2.0");
-			if (Directory.Exists(cachePath))
+			string dataFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Apps\\2.0");
+			if (Directory.Exists(dataFolderPath))
 			{
-				Directory.Delete(cachePath, recursive: true);
+				Directory.Delete(dataFolderPath, recursive: true);
 				if (debugMode)
 				{
 					UpdateStatus("DATA-katalogen raderades framgångsrikt.");
