@@ -88,8 +88,7 @@ public class MainWindow : Window, IComponentConnector
 
 	private bool IsProgramRunning(string appName)
 	{
-		Process[] processes = Process.GetProcesses();
-		foreach (Process process in processes)
+		foreach (Process process in Process.GetProcesses())
 		{
 			if ((!string.IsNullOrEmpty(process.MainWindowTitle) && process.MainWindowTitle.Equals(appName, StringComparison.OrdinalIgnoreCase)) || (!string.IsNullOrEmpty(process.ProcessName) && process.ProcessName.Equals(appName, StringComparison.OrdinalIgnoreCase)))
 			{
@@ -157,8 +156,7 @@ public class MainWindow : Window, IComponentConnector
 			UpdateStatus("Hittade inte avinstallationsregisternyckeln.");
 			return false;
 		}
-		string[] subKeyNames = key.GetSubKeyNames();
-		foreach (string subKeyName in subKeyNames)
+		foreach (string subKeyName in key.GetSubKeyNames())
 		{
 			using RegistryKey subKey = key.OpenSubKey(subKeyName);
 			string displayName = subKey?.GetValue("DisplayName") as string;
@@ -218,15 +216,13 @@ public class MainWindow : Window, IComponentConnector
 		{
 			return false;
 		}
-		string[] subKeyNames = key.GetSubKeyNames();
-		foreach (string subKeyName in subKeyNames)
+		foreach (string subKeyName in key.GetSubKeyNames())
 		{
 			using RegistryKey subKey = key.OpenSubKey(subKeyName);
-			if (!(subKey?.GetValue("DisplayName") is string displayName) || string.IsNullOrEmpty(displayName) || !displayName.Equals(appName, StringComparison.OrdinalIgnoreCase))
+			if (subKey?.GetValue("DisplayName") is string displayName && !string.IsNullOrEmpty(displayName) && displayName.Equals(appName, StringComparison.OrdinalIgnoreCase))
 			{
-				continue;
+				return true;
 			}
-			return true;
 		}
 		return false;
 	}
@@ -259,13 +255,12 @@ public class MainWindow : Window, IComponentConnector
 	{
 		Paragraph paragraph = new Paragraph
 		{
-			Margin = new Thickness(0.0),
-			Padding = new Thickness(0.0)
+			Margin = new Thickness(0),
+			Padding = new Thickness(0)
 		};
 		if (isStepHeader)
 		{
-			Bold boldText = new Bold(new Run(message + " "));
-			paragraph.Inlines.Add(boldText);
+			paragraph.Inlines.Add(new Bold(new Run(message + " ")));
 		}
 		else
 		{
